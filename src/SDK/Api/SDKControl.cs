@@ -33,12 +33,9 @@ namespace SDK.Api
             client.tracking(packagename, Cpa_id);
         }
 
-        /// <summary>
-        /// This calls startSDK, the same as startSDK().
-        /// </summary>
         public void exitApp()
         {
-            client.startSDK();
+            client.exitApp();
         }
 
         public void showTest(string str)

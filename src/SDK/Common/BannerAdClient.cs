@@ -1,0 +1,9 @@
+namespace SDK.Common
+{
+    public interface BannerAdClient
+    {
+        void showBanner(int position);
+
+        void hideBanner();
+    }
+}

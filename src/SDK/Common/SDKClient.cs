@@ -1,0 +1,25 @@
+namespace SDK.Common
+{
+    public interface SDKClient
+    {
+        void startSDK();
+
+        void tracking(string s1, string s2);
+
+        void exitApp();
+
+        void showTest(string str);
+
+        void showExitAds();
+
+        void loadExitAds();
+
+        bool isExitAdLoaded();
+
+        string getMoreApp();
+
+        void setDefaultAds(string param, string type, string idads, int first, int next, int freAds, int freBottomAds, int back, int color);
+
+        void setDefaultAdsAllParam(string type, string idads, int first, int next, int freAds, int freBottomAds, int back, int color);
+    }
+}
