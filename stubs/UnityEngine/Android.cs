@@ -26,8 +26,6 @@ namespace UnityEngine
             return null;
         }
 
-        public void Call(string methodName, params object[] args) => Record(methodName, args);
-
         /// <summary>
         /// The activity answers getPackageName with the app's identifier; an object method gives
         /// an object.

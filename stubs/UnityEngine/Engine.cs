@@ -86,7 +86,6 @@ namespace UnityEngine
     public class SpriteRenderer : Component
     {
         public bool enabled = true;
-        public Sprite sprite;
     }
 
     public class Texture2D : Object
@@ -98,11 +97,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { texture = texture };
         }
     }
 

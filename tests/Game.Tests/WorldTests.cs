@@ -126,7 +126,7 @@ public class WorldTests : SceneTest
     {
         game.Run("RightArrow 30");
         game.Run("RightArrow 60");
-        var tiles = Object.FindObjectsOfType<BoxCollider2D>().Where(c => c.tag == "ground").Select(c => c.transform.position.x);
+        var tiles = Object.FindObjectsOfType<BoxCollider2D>().Where(c => c.gameObject.tag == "ground").Select(c => c.transform.position.x);
         Assert.Equal(new[] { 0, 20.38f }, tiles);
     }
 
