@@ -76,7 +76,7 @@ public class Boss1Control : EnemyControl
             // Mask 256 (1 << 8) limits the probe to layer 8. A hit makes Idle(true) skip the
             // wander roll and schedule an attack. A pending attack probes to CheckPos2, everything
             // else to CheckPos.
-            if (state == enemy1State.attack)
+            else if (state == enemy1State.attack)
             {
                 RaycastHit2D hited1 = Physics2D.Raycast(transform.position, CheckPos2.position - transform.position, Vector3.Distance(transform.position, CheckPos2.position), 256);
                 if (hited1.collider != null)

@@ -81,7 +81,7 @@ public class Boss2Control : EnemyControl
 
             // Mask 256 is layer 8 only. attackjump probes to CheckPos2, others to CheckPos. A hit
             // skips the wander roll via Idle(true).
-            if(state == enemy1State.attackjump)
+            else if(state == enemy1State.attackjump)
             {
                 RaycastHit2D hited1 = Physics2D.Raycast(transform.position, CheckPos2.position - transform.position, Vector3.Distance(transform.position, CheckPos2.position), 256);
                 if (hited1.collider != null)
@@ -268,6 +268,7 @@ public class Boss2Control : EnemyControl
         // mid-stun.
         base.hit(_dame, isReset, isFinish);
         CancelInvoke();
+        isAttack = false;
         AudioControl.Instance.OpenSound("hittaykhong");
         if (hp > 0)
         {

@@ -38,8 +38,8 @@ public class CreateEnemyControl : MonoBehaviour {
         if (countMap >= dataMap.Length)
         {
             GameManagerDemo.Instance.WinCall();
-            // Adds one to the stored unlock value, not to the map number.
-            PlayerPrefs.SetInt("unlock", PlayerPrefs.GetInt("unlock", 1) + 1);
+            // Unlocks the map after this one, keeping any later map already unlocked.
+            PlayerPrefs.SetInt("unlock", Mathf.Max(PlayerPrefs.GetInt("unlock", 1), PlayerPrefs.GetInt("map", 1) + 1));
         }
         else
         {

@@ -34,17 +34,28 @@ public class DemoScript : MonoBehaviour {
         {
             // Load ảnh
             StartCoroutine(DisplayMoregame(ConstantSdk.listMoreApp[0].icon, btn_mg1));
-            // Indexes 1 and 2 are read after only checking Count > 0, so the list must hold at
-            // least three entries.
-            StartCoroutine(DisplayMoregame(ConstantSdk.listMoreApp[1].icon, btn_mg2));
-            StartCoroutine(DisplayMoregame(ConstantSdk.listMoreApp[2].icon, btn_mg3));
+            // A button whose entry the list does not hold is left as it is.
+            if (ConstantSdk.listMoreApp.Count > 1)
+            {
+                StartCoroutine(DisplayMoregame(ConstantSdk.listMoreApp[1].icon, btn_mg2));
+            }
+            if (ConstantSdk.listMoreApp.Count > 2)
+            {
+                StartCoroutine(DisplayMoregame(ConstantSdk.listMoreApp[2].icon, btn_mg3));
+            }
 
             // Xử lí sự kiện ( Mở Googleplay)
             btn_mg1.GetComponent<Button>().onClick.AddListener(() => { OnClickMoregame(ConstantSdk.listMoreApp[0].url); });
             // Each lambda reads the list again when clicked, so a later change to the list changes
             // the target URL.
-            btn_mg2.GetComponent<Button>().onClick.AddListener(() => { OnClickMoregame(ConstantSdk.listMoreApp[1].url); });
-            btn_mg3.GetComponent<Button>().onClick.AddListener(() => { OnClickMoregame(ConstantSdk.listMoreApp[2].url); });
+            if (ConstantSdk.listMoreApp.Count > 1)
+            {
+                btn_mg2.GetComponent<Button>().onClick.AddListener(() => { OnClickMoregame(ConstantSdk.listMoreApp[1].url); });
+            }
+            if (ConstantSdk.listMoreApp.Count > 2)
+            {
+                btn_mg3.GetComponent<Button>().onClick.AddListener(() => { OnClickMoregame(ConstantSdk.listMoreApp[2].url); });
+            }
         }
     }
 
@@ -58,6 +69,7 @@ public class DemoScript : MonoBehaviour {
         WWW www = new WWW(url);
         yield return www; // waiting for load image done
         img.GetComponent<Image>().sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+        www.Dispose();
         Debug.Log("Lay dc data anh");
     }
     // Catch Onclick Moregame

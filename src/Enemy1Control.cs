@@ -77,7 +77,7 @@ public class Enemy1Control : EnemyControl
 
 			// While approaching, stop as soon as something on layer 8 is within this state's
 			// reach, and queue an attack.
-			if (state == enemy1State.attackjump) 
+			else if (state == enemy1State.attackjump) 
 			{
 				RaycastHit2D ray = Physics2D.Raycast (transform.position, CheckPos2.position-transform.position,Vector3.Distance(transform.position, CheckPos2.position), 1 << 8);
 				if (ray.collider != null) 

@@ -37,11 +37,11 @@ public class Enemy2Control : EnemyControl
 			transform.position = new Vector2 (PosCur.x, transform.position.y);
 			if (transform.position.x == moveTarget.x)
 			{
-				Idle ();
 				RaycastHit2D ray = Physics2D.Raycast (transform.position, CheckPos.position-transform.position,Vector3.Distance(transform.position, CheckPos.position), 1 << 8);
 				if (ray.collider != null) {
 					isAttack = true;
 				}
+				Idle ();
 			}
 		}
 	}

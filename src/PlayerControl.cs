@@ -484,7 +484,7 @@ public class PlayerControl : MonoBehaviour {
             {
                 transform.eulerAngles = new Vector2(0, 180);
             }
-            transform.position += Vector3.right * Time.smoothDeltaTime * speed * _move.x;
+            transform.position += Vector3.right * Time.fixedDeltaTime * speed * _move.x;
         }
         // MinX only grows, so the camera's left limit follows the player's furthest point to the
         // right.

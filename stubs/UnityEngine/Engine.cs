@@ -118,6 +118,10 @@ namespace UnityEngine
 
         public Texture2D texture => new Texture2D { width = BigEndian(16), height = BigEndian(20) };
 
+        public void Dispose()
+        {
+        }
+
         int BigEndian(int at) => bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
     }
 

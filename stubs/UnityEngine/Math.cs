@@ -128,6 +128,8 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
 
         public static float Sign(float f) => f >= 0 ? 1 : -1;
+
+        public static int Max(int a, int b) => Math.Max(a, b);
     }
 
     public static class Random
@@ -149,5 +151,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float smoothDeltaTime { get; internal set; }
+        public static float fixedTime { get; internal set; }
+        public static float fixedDeltaTime => 0.02f;
     }
 }

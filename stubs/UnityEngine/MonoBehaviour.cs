@@ -53,6 +53,8 @@ namespace UnityEngine
             pending.Add(new Pending { owner = this, method = methodName, due = Time.time + time });
         }
 
+        public bool IsInvoking(string methodName) => pending.Exists(p => p.owner == this && p.method == methodName);
+
         public void CancelInvoke()
         {
             pending.RemoveAll(p => p.owner == this && p.method != null);
@@ -83,7 +85,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Advances one frame of dt seconds in Unity's order: Start, FixedUpdate and the physics
-        /// step, Update, then the Invokes and coroutines that are due.
+        /// step once for each fixed step of Time.fixedDeltaTime now due, Update, then the Invokes
+        /// and coroutines that are due.
         /// </summary>
         public static void Step(float dt)
         {
@@ -100,14 +103,17 @@ namespace UnityEngine
                 }
             }
             scripts = FindObjectsOfType<MonoBehaviour>();
-            foreach (var script in scripts)
+            for (; Time.fixedTime <= Time.time + 0.0001f; Time.fixedTime += Time.fixedDeltaTime)
             {
-                if (Alive(script))
+                foreach (var script in scripts)
                 {
-                    Call(script, "FixedUpdate");
+                    if (Alive(script))
+                    {
+                        Call(script, "FixedUpdate");
+                    }
                 }
+                Rigidbody2D.Simulate(Time.fixedDeltaTime);
             }
-            Rigidbody2D.Simulate(dt);
             foreach (var script in scripts)
             {
                 if (Alive(script))
@@ -145,7 +151,7 @@ namespace UnityEngine
         {
             GameObject.all.Clear();
             pending.Clear();
-            Time.time = 0;
+            Time.time = Time.fixedTime = 0;
             Input.held.Clear();
             Input.EndFrame();
             PlayerPrefs.DeleteAll();

@@ -46,6 +46,14 @@ public class PlayerTests : SceneTest
         game.Run("RightArrow 30");
         Assert.InRange(position.x, 2, 2.5f);
         Assert.Equal(1, player.transform.right.x);
+        float x = position.x;
+        Input.Hold(KeyCode.RightArrow);
+        for (int i = 0; i < 15; i++)
+        {
+            MonoBehaviour.Step(1f / 30);
+        }
+        Input.Release(KeyCode.RightArrow);
+        Assert.Equal(2.5f, position.x - x, 3);
         game.Run("LeftArrow 150");
         Assert.Equal(-1, player.transform.right.x);
         Assert.Equal(game.Camera.transform.position.x - 6.3f, position.x, 3);
@@ -53,7 +61,7 @@ public class PlayerTests : SceneTest
         game.Run("30");
         Assert.Equal(1, player.transform.right.x);
         game.Run("Player OutMOveRightBt");
-        float x = position.x;
+        x = position.x;
         game.Run("30");
         Assert.Equal(x, position.x);
         Assert.Equal(0, player.move.x);

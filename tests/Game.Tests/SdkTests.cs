@@ -165,6 +165,12 @@ public class SdkTests
                 var path = Path.Combine(dir, i + ".png");
                 File.WriteAllBytes(path, png);
                 ConstantSdk.listMoreApp.Add(new ConstantSdk.MoreApp { icon = new Uri(path).AbsoluteUri, url = "https://example.com/" + i });
+                if (i == 0)
+                {
+                    var first = new GameScene();
+                    first.Step(3);
+                    Assert.NotNull(first.Demo.btn_mg1.sprite);
+                }
             }
             var game = new GameScene();
             game.Step(3);

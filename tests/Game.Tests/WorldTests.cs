@@ -36,6 +36,24 @@ public class WorldTests : SceneTest
     }
 
     [Fact]
+    public void Enemy1ReachingItsTargetWithinReachQueuesOneAction()
+    {
+        var enemy = Spawn<Enemy1Control>(0, 0.01f, false);
+        enemy.rangeMove = enemy.rangeAttack = new[] { 0f, 0f };
+        enemy.speed = 100;
+        for (int i = 0; i < 10; i++)
+        {
+            enemy.CancelInvoke();
+            enemy.gameObject.SendMessage("Idle", true);
+            enemy.CancelInvoke();
+            enemy.gameObject.SendMessage("OnRun");
+            game.Step(1);
+            Assert.Equal(EnemyControl.EnemyState.idle, enemy.enemyState);
+            Assert.False(enemy.IsInvoking("OnRun") && enemy.IsInvoking("Attack"));
+        }
+    }
+
+    [Fact]
     public void Enemy2ApproachesAttacksReactsAndDies()
     {
         var enemy = Spawn<Enemy2Control>(1, 5, false);
@@ -98,6 +116,11 @@ public class WorldTests : SceneTest
         Assert.Equal(3, stages);
         Assert.True(game.Manager.Win.activeSelf);
         Assert.Equal(2, PlayerPrefs.GetInt("unlock"));
+        CreateEnemyControl.Instance.ReadMap();
+        Assert.Equal(2, PlayerPrefs.GetInt("unlock"));
+        PlayerPrefs.SetInt("unlock", 3);
+        CreateEnemyControl.Instance.ReadMap();
+        Assert.Equal(3, PlayerPrefs.GetInt("unlock"));
     }
 
     [Fact]
