@@ -34,7 +34,7 @@ public class Boss1Control : EnemyControl
 
     int countHit;
 
-    bool isttackMove;
+    bool isAttackMove;
 
     enemy1State state;
 
@@ -96,7 +96,7 @@ public class Boss1Control : EnemyControl
 
         if(enemyState == EnemyState.attack)
         {
-            if (isttackMove)
+            if (isAttackMove)
             {
                 // While the move window is open, horizontal speed is rewritten every frame with
                 // zero y, and the hit probe runs every frame.
@@ -188,15 +188,15 @@ public class Boss1Control : EnemyControl
     /// <summary>
     /// Only 1 opens the attack-move window; any other value closes it.
     /// </summary>
-    void changeisattack(int valuw)
+    void changeisattack(int value)
     {
-        if (valuw == 1)
+        if (value == 1)
         {
-            isttackMove = true;
+            isAttackMove = true;
         }
         else
         {
-            isttackMove = false;
+            isAttackMove = false;
         }
     }
 
@@ -291,7 +291,7 @@ public class Boss1Control : EnemyControl
         // pending OnRun or Attack so it cannot fire during the stun.
         base.hit(_dame, isReset, isFinish);
         CancelInvoke();
-        isttackMove = false;
+        isAttackMove = false;
         AudioControl.Instance.OpenSound("hittaykhong");
         if (hp > 0)
         {
