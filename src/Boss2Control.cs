@@ -205,13 +205,13 @@ public class Boss2Control : EnemyControl
 
             // Range(0, 2) is 0 or 1: the target is value right of the player, or the player's own
             // x. Player 2, value 3: 5 or 2.
-            moveTarget = PlayerControl.Instance.transform.position + new Vector3(1, 0, 0) * value - Random.Range(0, 2) * new Vector3(1, 0, 0) * value;
+            moveTarget = PlayerControl.Instance.transform.position + Vector3.right * value - Random.Range(0, 2) * Vector3.right * value;
         }
         else
         {
             float value = Random.Range(rangeAttack[0], rangeAttack[1]);
 
-            moveTarget = PlayerControl.Instance.transform.position + new Vector3(1, 0, 0) * value - Random.Range(0, 2) * new Vector3(1, 0, 0) * value;
+            moveTarget = PlayerControl.Instance.transform.position + Vector3.right * value - Random.Range(0, 2) * Vector3.right * value;
         }
     }
     

@@ -191,12 +191,12 @@ public class Enemy1Control : EnemyControl
 			float a = Random.Range (rangeMove [0], rangeMove [1]);
 			// The target is either at the player or a units to their right. For example, with
 			// player x = 5 and a = 2, it is 7 or 5.
-			moveTarget = PlayerControl.Instance.transform.position + new Vector3 (1, 0, 0) * a - Random.Range(0, 2) * new Vector3(1,0,0) * a;
+			moveTarget = PlayerControl.Instance.transform.position + Vector3.right * a - Random.Range(0, 2) * Vector3.right * a;
 		}
 		else
 		{
 			float a = Random.Range (rangeAttack [0], rangeAttack [1]);
-			moveTarget = PlayerControl.Instance.transform.position + new Vector3 (1, 0, 0) * a - Random.Range(0, 2) * new Vector3(1,0,0) * a;
+			moveTarget = PlayerControl.Instance.transform.position + Vector3.right * a - Random.Range(0, 2) * Vector3.right * a;
 		}
 		this.isAttack = false;
 	}

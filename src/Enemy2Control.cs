@@ -79,7 +79,7 @@ public class Enemy2Control : EnemyControl
 		{
 			a = Random.Range (1f, 3f);
 		}
-		moveTarget = PlayerControl.Instance.transform.position + new Vector3 (1, 0, 0) * a - Random.Range(0, 2) * new Vector3(1,0,0) * a;
+		moveTarget = PlayerControl.Instance.transform.position + Vector3.right * a - Random.Range(0, 2) * Vector3.right * a;
 	}
 	
 	void Attack()
