@@ -43,7 +43,7 @@ public class CreateEnemyControl : MonoBehaviour {
         }
         else
         {
-            string[] map = (dataMap[countMap]).ToString().Split(';');
+            string[] map = dataMap[countMap].Split(';');
             // Past the last wave: move to the next line, reset the wave counter and hand control
             // back to player movement.
             if(countTurn >= map.Length)
@@ -57,12 +57,12 @@ public class CreateEnemyControl : MonoBehaviour {
             }
             else
             {
-                string[] _map = (map[countTurn]).ToString().Split(',');
+                string[] _map = map[countTurn].Split(',');
                 // The camera gets this wave's size as its enemy count.
                 DeadzoneCamera.Instance.countEnemy = _map.Length;
                 for (int i = 0; i < _map.Length; i++)
                 {
-                    GameObject g = Instantiate(Enemy[System.Convert.ToInt32((_map[i]).ToString())]);
+                    GameObject g = Instantiate(Enemy[System.Convert.ToInt32(_map[i])]);
                 
                     if(Random.Range(0,2) == 0)
                     {

@@ -68,7 +68,7 @@ public class DemoScript : MonoBehaviour {
     {
         WWW www = new WWW(url);
         yield return www; // waiting for load image done
-        img.GetComponent<Image>().sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+        img.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
         www.Dispose();
         Debug.Log("Lay dc data anh");
     }

@@ -80,9 +80,7 @@ namespace SDK.Api
         {
             var unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject activity = unity.GetStatic<AndroidJavaObject>("currentActivity");
-            AndroidJavaObject packageManager = activity.Call<AndroidJavaObject>("getPackageManager");
-            string packageName = activity.Call<string>("getPackageName");
-            return packageName;
+            return activity.Call<string>("getPackageName");
         }
 
         public void RateGame()
