@@ -122,7 +122,7 @@ public class PlayerControl : MonoBehaviour {
     }
 
     /// <summary>
-    /// Probably called from animation events. On the ground the leftover velocity, such as the
+    /// Called from animation events. On the ground the leftover velocity, such as the
     /// attack lunge, is cleared, and the hit combo counter is reset.
     /// </summary>
     void OnIdle()
@@ -282,7 +282,7 @@ public class PlayerControl : MonoBehaviour {
     /// Casts from Origi toward Target, out to the distance between them, against layer 9 only.
     /// Every enemy on the line is hit, so one swing can hit several enemies.
     /// </summary>
-    void CheckHit(float d = 1f)
+    void CheckHit(float dame = 1f)
     {
         RaycastHit2D[] hit = Physics2D.RaycastAll(Origi.position, Target.position - Origi.position, Vector3.Distance(Target.position, Origi.position), 1 << 9);
         if (hit.Length > 0)
@@ -291,7 +291,7 @@ public class PlayerControl : MonoBehaviour {
             {
                 if (hit[i].collider.gameObject.tag == "enemy")
                 {
-                    hit[i].collider.gameObject.GetComponent<EnemyControl>().hit(d, false, false);
+                    hit[i].collider.gameObject.GetComponent<EnemyControl>().hit(dame, false, false);
                     // The hit effect is chosen by the form value (0 or 1), so EffHit needs at
                     // least two entries.
                     Instantiate(EffHit[(int)animator.GetFloat("TypeChar")], hit[i].point + new Vector2(0, Random.Range(-0.2f, 0.2f)), transform.rotation);
@@ -322,7 +322,7 @@ public class PlayerControl : MonoBehaviour {
 
         }
     }
-    void CheckSkill(float d = 1f)
+    void CheckSkill(float dame = 1f)
     {
         RaycastHit2D[] hit = Physics2D.RaycastAll(Origi.position, Target.position - Origi.position, Vector3.Distance(Target.position, Origi.position), 1 << 9);
         if (hit.Length > 0)
@@ -331,7 +331,7 @@ public class PlayerControl : MonoBehaviour {
             {
                 if (hit[i].collider.gameObject.tag == "enemy")
                 {
-                    hit[i].collider.gameObject.GetComponent<EnemyControl>().hit(d, true, false);
+                    hit[i].collider.gameObject.GetComponent<EnemyControl>().hit(dame, true, false);
                     Instantiate(EffHit[(int)animator.GetFloat("TypeChar")], hit[i].point + new Vector2(0, Random.Range(-0.2f, 0.2f)), transform.rotation);
                     OpenSound("hittaykhong");
                 }
@@ -340,7 +340,7 @@ public class PlayerControl : MonoBehaviour {
         }
     }
 
-    void CheckSkillFinish(float d = 1f)
+    void CheckSkillFinish(float dame = 1f)
     {
         RaycastHit2D[] hit = Physics2D.RaycastAll(Origi.position, Target.position - Origi.position, Vector3.Distance(Target.position, Origi.position), 1 << 9);
         if (hit.Length > 0)
@@ -349,7 +349,7 @@ public class PlayerControl : MonoBehaviour {
             {
                 if (hit[i].collider.gameObject.tag == "enemy")
                 {
-                    hit[i].collider.gameObject.GetComponent<EnemyControl>().hit(d, false, true);
+                    hit[i].collider.gameObject.GetComponent<EnemyControl>().hit(dame, false, true);
                     Instantiate(EffHit[(int)animator.GetFloat("TypeChar")], hit[i].point + new Vector2(0, Random.Range(-0.2f, 0.2f)), transform.rotation);
                     OpenSound("hittaykhong");
                 }
@@ -380,7 +380,7 @@ public class PlayerControl : MonoBehaviour {
         GameManagerDemo.Instance.LoseCall();
     }
 
-    public void hit(float dame, Vector2 fo, int c, Vector2 pos)
+    public void hit(float dame, Vector2 force, int count, Vector2 pos)
     {
         // The sign of x tells which side the attacker stands on. It picks the hit animation (front
         // or back) and pushes the player away from the attacker.
@@ -398,19 +398,19 @@ public class PlayerControl : MonoBehaviour {
             animator.SetFloat("TypeHit", 1);
 
         }
-        countHit += c;
+        countHit += count;
 
-        // Up to two counted hits give a flat knockback. The next one launches the player by fo.y,
-        // plays hitfinal, resets the count and makes the player untouchable until landing.
+        // Up to two counted hits give a flat knockback. The next one launches the player by
+        // force.y, plays hitfinal, resets the count and makes the player untouchable until landing.
         if (countHit <= 2)
         {
-            rb2d.velocity = new Vector2(-Mathf.Sign(x) * fo.x, 0);
+            rb2d.velocity = new Vector2(-Mathf.Sign(x) * force.x, 0);
             animator.Play("hit", 0, 0);
         }
         else
         {
 
-            rb2d.velocity = new Vector2(-Mathf.Sign(x) * fo.x, fo.y);
+            rb2d.velocity = new Vector2(-Mathf.Sign(x) * force.x, force.y);
             animator.Play("hitfinal", 0, 0);
             countHit = 0;
             gameObject.layer = LayerMask.NameToLayer("nothit");

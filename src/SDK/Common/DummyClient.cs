@@ -22,7 +22,7 @@ namespace SDK.Common
 			Debug.Log ("Dummy start SDK");
 		}
 
-        public void tracking(string s1, string s2)
+        public void tracking(string packageName, string cpaId)
         {
             Debug.Log("Dummy call tracking CPA tingting");
         }

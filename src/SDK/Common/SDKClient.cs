@@ -4,7 +4,7 @@ namespace SDK.Common
     {
         void startSDK();
 
-        void tracking(string s1, string s2);
+        void tracking(string packageName, string cpaId);
 
         void exitApp();
 
