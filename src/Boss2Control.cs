@@ -350,10 +350,10 @@ public class Boss2Control : EnemyControl
 
     void CreateBullet()
     {
-        GameObject b1 = Instantiate(bl);
+        GameObject bullet = Instantiate(bl);
         // The prefab must carry bulletBoss2Control; otherwise GetComponent returns null and Init
         // throws.
-        b1.GetComponent<bulletBoss2Control>().Init(PosFire);
+        bullet.GetComponent<bulletBoss2Control>().Init(PosFire);
         OpenSound("b2Fire");
     }
 
